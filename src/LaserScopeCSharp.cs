@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LaserScopeCSharp:MonoBehaviour
+{
+    public Transform target;
+
+    public void ResetTarget ()
+    {
+        transform.LookAt (target);
+    }
+}

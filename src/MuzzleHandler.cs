@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MuzzleHandler:MonoBehaviour
+{
+    public GameObject muzzleFlash;
+
+    public void StopMuzzle ()
+    {
+        muzzleFlash.SetActive (false);
+    }
+}
