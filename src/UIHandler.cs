@@ -436,6 +436,10 @@ public class UIHandler : MonoBehaviour
                 OnGenerateEnemies();
             }
         }
+        else
+        {
+            StartCoroutine(ShowTimer());
+        }
 
         if (OnSetHeaderFooter != null)
         {
@@ -789,6 +793,7 @@ public class UIHandler : MonoBehaviour
 
     public void ChangeCrossHairImage(bool isTarget)
     {
+        crossHairImg.sprite = isTarget ? enemySprite : normalSprite;
     }
 
     public void SetCrossHairImage(int val, bool isTarget)
@@ -827,7 +832,10 @@ public class UIHandler : MonoBehaviour
                 if (isTarget)
                 {
                     crossHairTargetImage.sprite = targetSprite;
-                    OnTutorialNextItem();
+                    if (OnTutorialNextItem != null)
+                    {
+                        OnTutorialNextItem();
+                    }
                 }
                 else
                 {
