@@ -624,8 +624,12 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll ();
         }
 
+        /// <summary>
+        /// A scene asked for between frames is loaded before the next one starts.
+        /// </summary>
         static void Frame ()
         {
+            LoadPendingScene ();
             frame++;
             Time.deltaTime = frameTime * Time.timeScale;
             time += (double)frameTime * Time.timeScale;
@@ -659,6 +663,11 @@ namespace UnityEngine
                 destroys.Remove (d);
                 DestroyNow (d.obj);
             }
+            LoadPendingScene ();
+        }
+
+        static void LoadPendingScene ()
+        {
             if (sceneToLoad != null) {
                 int index = sceneToLoad.Value;
                 sceneToLoad = null;
