@@ -59,6 +59,9 @@ public class MenuTests : SceneTest
     public void AVideoGivesFiftyCoinsOrSkipsTheLevelOnce ()
     {
         PELDERIXAdSdkHelper helper = Menu ();
+        // A video that no button asked for rewards nothing.
+        ConsoliPELDERIXUtills.showRewardedVideo ();
+        Assert.Equal ("750", HeaderFooter.Instance.coinsText.text);
         helper.WatchVideoButtonClicked (0);
         Assert.Equal ("800", HeaderFooter.Instance.coinsText.text);
         Play (4);
