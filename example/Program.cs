@@ -39,11 +39,14 @@ public static class Program
         }
     }
 
+    /// <summary>
+    /// Calls the method on the first object of that name, an active one before an inactive one.
+    /// </summary>
     static void Call (string target, string[] args)
     {
         int dot = target.LastIndexOf ('.');
         string objectName = target.Substring (0, Math.Max (dot, 0)), methodName = target.Substring (dot + 1);
-        foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component> (true).Where (c => c.name == objectName)) {
+        foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component> (true).Where (c => c.name == objectName).OrderBy (c => !c.gameObject.activeInHierarchy)) {
             foreach (MethodInfo m in c.GetType ().GetMethods ().Where (m => m.Name == methodName)) {
                 ParameterInfo[] ps = m.GetParameters ();
                 // Words beyond the parameters join into a last string parameter.
