@@ -398,7 +398,14 @@ public class EnemyAI:MonoBehaviour
         if (OnEnemyDeathByEnemy != null) {
             OnEnemyDeathByEnemy.Invoke ();
         }
-        animation_.Play (deathPrefix);
+        if (animation_) {
+            animation_.Play (deathPrefix);
+        } else {
+            for (int i = 0; i < animator_.parameterCount; i++) {
+                animator_.SetBool (animator_.GetParameter (i).name, false);
+            }
+            animator_.SetBool (deathPrefix, true);
+        }
         Destroy (transform.parent.gameObject, 5);
     }
 

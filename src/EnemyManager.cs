@@ -166,6 +166,10 @@ public class EnemyManager:MonoBehaviour
     void OnHitted (Transform obj, bool isHeadShot, bool isBodyShot, Vector3 attackDir, Vector3 attackerPos)
     {
         // An ordinary hit kills in one shot regardless of where it lands.
+        // A body already dead is not killed and counted again.
+        if (obj.GetComponent<EnemyAI> ().currentState == EnemyAI.State.death) {
+            return;
+        }
         obj.GetComponent<EnemyAI> ().ChangeState (EnemyAI.State.death);
         obj.GetComponent<TurnOffComponents> ().TurnOffShooting ();
         if (isHeadShot) {
@@ -198,9 +202,9 @@ public class EnemyManager:MonoBehaviour
     {
         Debug.Log ("onBigEnemyHit ()");
         Debug.Log ("val  is: " + val);
-        // Sends death on every hit at or below zero, so hits after death replay it and add
-        // headshots again.
-        if (val <= 0) {
+        // Sends death once, on the first hit at or below zero; hits on the body after that do
+        // nothing.
+        if (val <= 0 && obj.GetComponent<EnemyAI> ().currentState != EnemyAI.State.death) {
             obj.GetComponent<EnemyAI> ().ChangeState (EnemyAI.State.death);
             obj.GetComponent<TurnOffComponents> ().TurnOffShooting ();
             if (isHeadShot) {

@@ -59,6 +59,7 @@ public class PELDERIXAdSdkHelper:MonoBehaviour, IGSSInAppPurchases
                 ConsoliAds.Instance.LogScreen ("Watch Video On Skip Clicked On Level number " + SessionManager.currentLevel);
             }
         }   
+        index = -1;
     }
 
     System.Collections.IEnumerator EnableOnce ()

@@ -257,12 +257,12 @@ public class UIHandler : MonoBehaviour
 
     public void SetHeadShotImage(bool val)
     {
-        headShotBar.SetActive(true);
+        headShotBar.SetActive(val);
     }
 
     public void SetBodyShotImage(bool val)
     {
-        bodyShotBar.SetActive(true);
+        bodyShotBar.SetActive(val);
     }
 
     public void ShowObjectiveDialogue()
@@ -815,7 +815,11 @@ public class UIHandler : MonoBehaviour
                 crossHairScan.SetActive(true);
                 crossHairTargetImage.gameObject.SetActive(false);
                 // The handle is kept so that states 0 and 150 can stop the dot animation and clear
-                // the dots.
+                // the dots; a scan already running is stopped first.
+                if (co != null)
+                {
+                    StopCoroutine(co);
+                }
                 co = StartCoroutine(ShowDotsCo(0.1f));
             }
 

@@ -90,6 +90,10 @@ public class EnemyTests : SceneTest
         Assert.True (Sound ("headShot").isPlaying);
         Assert.True (Shown ("headShotBar"));
         Assert.False (Shown ("bodyShotBar"));
+        // A shot at the body is not a second kill.
+        Shoot (enemy);
+        Assert.Equal (1, SessionManager.noOfHeadshots);
+        Assert.Equal (1, SessionManager.enemyDeathCount);
     }
 
     [Fact]
@@ -157,6 +161,20 @@ public class EnemyTests : SceneTest
         } finally {
             EnemyManager.OnPublicDeath -= onPublic;
         }
+    }
+
+    [Fact]
+    public void AnEnemyOnAnAnimatorKilledByAnotherDiesAndGoes ()
+    {
+        Play ();
+        EnemyAI enemy = Enemy (1);
+        enemy.animation_ = null;
+        enemy.animator_ = enemy.gameObject.AddComponent<Animator> ();
+        enemy.animator_.AddParameter ("death");
+        enemy.DeathByEnemy ();
+        Assert.True (enemy.animator_.GetBool ("death"));
+        Engine.Step (5.1);
+        Assert.False (enemy);
     }
 
     [Fact]
