@@ -37,6 +37,12 @@ public class EnemyTests : SceneTest
         Assert.True (enemy.animator_.GetBool ("idle"));
         Assert.False (enemy.animator_.GetBool ("run"));
         Assert.False (enemy.animator_.GetBool ("walk"));
+        // Killed by another enemy, it plays death on its Animator and goes 5 s later.
+        enemy.DeathByEnemy ();
+        Assert.True (enemy.animator_.GetBool ("death"));
+        Assert.False (enemy.animator_.GetBool ("idle"));
+        Engine.Step (5.1);
+        Assert.False (enemy);
     }
 
     [Fact]
@@ -161,20 +167,6 @@ public class EnemyTests : SceneTest
         } finally {
             EnemyManager.OnPublicDeath -= onPublic;
         }
-    }
-
-    [Fact]
-    public void AnEnemyOnAnAnimatorKilledByAnotherDiesAndGoes ()
-    {
-        Play ();
-        EnemyAI enemy = Enemy (1);
-        enemy.animation_ = null;
-        enemy.animator_ = enemy.gameObject.AddComponent<Animator> ();
-        enemy.animator_.AddParameter ("death");
-        enemy.DeathByEnemy ();
-        Assert.True (enemy.animator_.GetBool ("death"));
-        Engine.Step (5.1);
-        Assert.False (enemy);
     }
 
     [Fact]
