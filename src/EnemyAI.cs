@@ -341,10 +341,10 @@ public class EnemyAI:MonoBehaviour
             if (isOnVehicle) {
                 // The vehicle root is saved before detaching so it can still be destroyed 5
                 // seconds later.
-                GameObject temp = transform.parent.parent.gameObject;
+                GameObject vehicleRoot = transform.parent.parent.gameObject;
                 transform.parent.parent = null;
                 vehicleAnimationModel.Play ();
-                Destroy (temp, 5);
+                Destroy (vehicleRoot, 5);
             } else {
                 // Destroys the parent, so an enemy must sit under a root object that owns it.
                 Destroy (transform.parent.gameObject, 5);

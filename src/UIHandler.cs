@@ -802,9 +802,9 @@ public class UIHandler : MonoBehaviour
         {
             crossHairScan.SetActive(false);
             crossHairTargetImage.gameObject.SetActive(false);
-            if (co != null)
+            if (dotsCo != null)
             {
-                StopCoroutine(co);
+                StopCoroutine(dotsCo);
                 DeactivateDots();
             }
         }
@@ -816,20 +816,20 @@ public class UIHandler : MonoBehaviour
                 crossHairTargetImage.gameObject.SetActive(false);
                 // The handle is kept so that states 0 and 150 can stop the dot animation and clear
                 // the dots; a scan already running is stopped first.
-                if (co != null)
+                if (dotsCo != null)
                 {
-                    StopCoroutine(co);
+                    StopCoroutine(dotsCo);
                 }
-                co = StartCoroutine(ShowDotsCo(0.1f));
+                dotsCo = StartCoroutine(ShowDotsCo(0.1f));
             }
 
             if (val == 150)
             {
                 crossHairScan.SetActive(false);
                 crossHairTargetImage.gameObject.SetActive(true);
-                if (co != null)
+                if (dotsCo != null)
                 {
-                    StopCoroutine(co);
+                    StopCoroutine(dotsCo);
                     DeactivateDots();
                 }
 
@@ -851,11 +851,11 @@ public class UIHandler : MonoBehaviour
         
     }
 
-    Coroutine co;
+    Coroutine dotsCo;
 
     /// <summary>
     /// Cycles through the first three children of dots, adding one every t seconds and then
-    /// clearing them. It needs at least three children and runs until stopped through co.
+    /// clearing them. It needs at least three children and runs until stopped through dotsCo.
     /// </summary>
     IEnumerator ShowDotsCo(float t)
     {
