@@ -15,7 +15,7 @@ public class EnemyHealth:MonoBehaviour
 
     public static event EnemyHit OnEnemyHit;
 
-    public delegate void OnBigEnemyHit (MonoBehaviour obj, float val, Transform obj1, bool isHeadShot, bool isBodyShot, Vector3 attackDir, Vector3 attackerPos);
+    public delegate void OnBigEnemyHit (MonoBehaviour enemyHealth, float val, Transform obj, bool isHeadShot, bool isBodyShot, Vector3 attackDir, Vector3 attackerPos);
 
     public static event OnBigEnemyHit onBigEnemyHit;
 

@@ -198,7 +198,7 @@ public class EnemyManager:MonoBehaviour
         Debug.Log ("OnEnemyHit ()");
     }
 
-    void onBigEnemyHit (MonoBehaviour obj1, float val, Transform obj, bool isHeadShot, bool isBodyShot, Vector3 attackDir, Vector3 attackerPos)
+    void onBigEnemyHit (MonoBehaviour enemyHealth, float val, Transform obj, bool isHeadShot, bool isBodyShot, Vector3 attackDir, Vector3 attackerPos)
     {
         Debug.Log ("onBigEnemyHit ()");
         Debug.Log ("val  is: " + val);
