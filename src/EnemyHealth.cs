@@ -35,8 +35,7 @@ public class EnemyHealth:MonoBehaviour
         if (isEnemyCanvasAttach) {
             // Example: health 50 of totalHealth 200 gives 0.25 fill; totalHealth of 0 divides by
             // zero.
-            float healthLeft = normalizeHealth ();
-            NormalizedHealthLeft (healthLeft);
+            NormalizedHealthLeft (normalizeHealth ());
         }
         if (onBigEnemyHit != null) {
             onBigEnemyHit.Invoke (this, health, obj, isHeadShot, isBodyShot, attackDir, attackerPos);

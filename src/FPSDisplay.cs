@@ -27,7 +27,6 @@ public class FPSDisplay:MonoBehaviour
         style.normal.textColor = new Color (0.0f, 0.0f, 0.5f, 1.0f);
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text = string.Format ("{0:0.0} ms ({1:0.} fps)", msec, fps);
-        GetComponent<Text> ().text = text;
+        GetComponent<Text> ().text = string.Format ("{0:0.0} ms ({1:0.} fps)", msec, fps);
     }
 }

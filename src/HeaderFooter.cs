@@ -44,7 +44,7 @@ public class HeaderFooter : MonoBehaviour
 
     public static void SetObjectiveText(string str)
     {
-        Instance.objectiveText.text = str.ToString();
+        Instance.objectiveText.text = str;
     }
 
     public static void SetRewardText(int reward)
